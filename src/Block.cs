@@ -215,7 +215,7 @@ public class Block : MonoBehaviour
         if (Count <= 0)
         {
             // Normal blocks grant what their special type gives; all others always grant 3 stars.
-            if(_bt== BlockType2.Normal)
+            if(_bt== BlockType2.Common)
             {
                 switch (_st)
                 {

@@ -43,8 +43,8 @@ public class InGameUICtr : QUIPanel
         Singleton<QEventSingleton>.Instance.AddEvent(EventName.ScoreNumShow, ScoreNumShow);
         Singleton<QEventSingleton>.Instance.AddEvent(EventName.BeforeDead, BeforeDead);
         Singleton<QEventSingleton>.Instance.AddEvent(EventName.UpdateBallCount, UpdateBallCount);
-        Singleton<QEventSingleton>.Instance.AddEvent<float>(EventName.ShowBuffTime, ShowBuffTime);
-        Singleton<QEventSingleton>.Instance.AddEvent<float>(EventName.ShowBreath, ShowBreath);
+        Singleton<QEventSingleton>.Instance.AddEvent(EventName.ShowBuffTime, ShowBuffTime);
+        Singleton<QEventSingleton>.Instance.AddEvent(EventName.ShowBreath, ShowBreath);
         Singleton<QEventSingleton>.Instance.AddEvent(EventName.StopDeadBreath, StopDeadBreath);
 
         AddEventOnBtn(btn_Pause, OnClickPause);

@@ -297,6 +297,11 @@ public class QUISingleton : Singleton<QUISingleton>
         private string _pathUpgradeUI = "Prefabs/UI/UpgradeUICtr";
 
         /// <summary>
+        /// 双倍星星界面
+        /// </summary>
+        private string _pathDoubleStarUI = "Prefabs/UI/DoubleStarUICtr";
+
+        /// <summary>
         /// 退出界面
         /// </summary>
         private string _pathQuitUI = "Prefabs/UI/QuitUICtr";

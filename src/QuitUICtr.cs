@@ -16,7 +16,7 @@ public class QuitUICtr : QUIPanel
         txt_Show = GetGo<Text>("txtShow");
         AddEventOnBtn(btn_Confirm, OnClickConfirm);
         AddEventOnBtn(btn_Cancle, OnClickNext);
-        Singleton<QEventSingleton>.Instance.AddEvent<float>(EventName.FadeText, FadeText);
+        Singleton<QEventSingleton>.Instance.AddEvent(EventName.FadeText, FadeText);
         Singleton<QEventSingleton>.Instance.AddEvent(EventName.DoubleClick, DoubleClick);
     }
 
