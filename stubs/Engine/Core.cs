@@ -901,6 +901,11 @@ namespace UnityEngine
                 {
                     Call(mb, "OnApplicationPause", pause);
                 }
+                if (pause)
+                {
+                    // Going to the background writes PlayerPrefs, as on a phone.
+                    PlayerPrefs.Save();
+                }
             }
         }
 

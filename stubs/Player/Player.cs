@@ -24,6 +24,8 @@ public static class Player
     {
         Console.OutputEncoding = Encoding.UTF8;
         Launch();
+        // The start menu opens once the panels have loaded, a few frames after launch.
+        Wait(0.5f);
         string line;
         while (!Quit && (line = Console.ReadLine()) != null)
         {
