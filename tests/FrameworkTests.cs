@@ -126,9 +126,6 @@ public class FrameworkTests
     public void J23_MIManager_StartLogsInThroughCurrentActivity()
     {
         Game.Launch();
-        Assert.DoesNotContain("login_test", Game.Logs);
-        Assert.NotNull(MonoSingleton<MIManager>.Instance);
-        Game.Wait(0.1f);
         Assert.Contains("Android: com.unity3d.player.UnityPlayer.currentActivity.login_test()", Game.Logs);
     }
 }

@@ -75,6 +75,8 @@ public static class Player
         }
         arrow.AddComponent<ArrowLine>();
 
+        // The Android side sends its answers to the object named MIManager.
+        new GameObject("MIManager").AddComponent<MIManager>();
         new GameObject("AppSingleton").AddComponent<AppSingleton>();
     }
 
