@@ -81,7 +81,7 @@ namespace UnityEngine
         {
             if (!(obj is null))
             {
-                Engine.pendingDestroy.Add((obj, Time.time + t));
+                Engine.pendingDestroy.Add((obj, Time.timeAsDouble + t));
             }
         }
 
