@@ -566,6 +566,28 @@ namespace UnityEngine
 
     public class Canvas : Behaviour
     {
+        /// <summary>Active components T under every canvas, in the order they are drawn (later on top).</summary>
+        internal static List<T> DrawOrder<T>() where T : Component
+        {
+            var list = new List<T>();
+            foreach (Canvas canvas in Engine.Active<Canvas>())
+            {
+                Collect(canvas.transform, list);
+            }
+            return list;
+        }
+
+        private static void Collect<T>(Transform t, List<T> list) where T : Component
+        {
+            if (t.gameObject.activeInHierarchy)
+            {
+                list.AddRange(t.gameObject.components.OfType<T>());
+                foreach (Transform child in t.children)
+                {
+                    Collect(child, list);
+                }
+            }
+        }
     }
 
     public class CanvasGroup : Component

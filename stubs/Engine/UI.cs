@@ -104,7 +104,7 @@ namespace UnityEngine.EventSystems
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             Vector3 p = Camera.main.ScreenToWorldPoint(eventData.position);
-            raycastResults.AddRange(UI.Graphic.DrawOrder().Where(g => g.raycastTarget && g.enabled && g.rectTransform.WorldRect().Contains(p))
+            raycastResults.AddRange(Canvas.DrawOrder<UI.Graphic>().Where(g => g.raycastTarget && g.enabled && g.rectTransform.WorldRect().Contains(p))
                 .Reverse().Select(g => new RaycastResult { gameObject = g.gameObject }));
         }
     }
@@ -134,30 +134,6 @@ namespace UnityEngine.UI
 
         public virtual void SetNativeSize()
         {
-        }
-
-        /// <summary>Active graphics under a Canvas, in the order they are drawn (later on top).</summary>
-        internal static List<Graphic> DrawOrder()
-        {
-            var list = new List<Graphic>();
-            foreach (Canvas canvas in Engine.Active<Canvas>())
-            {
-                Collect(canvas.transform, list);
-            }
-            return list;
-        }
-
-        private static void Collect(Transform t, List<Graphic> list)
-        {
-            if (!t.gameObject.activeInHierarchy)
-            {
-                return;
-            }
-            list.AddRange(t.gameObject.components.OfType<Graphic>());
-            foreach (Transform child in t.children)
-            {
-                Collect(child, list);
-            }
         }
     }
 

@@ -132,33 +132,10 @@ public static class Player
         }
     }
 
-    /// <summary>Active UI objects with component T, in the order they are drawn (later on top).</summary>
-    private static List<T> Drawn<T>() where T : Component
-    {
-        var list = new List<T>();
-        foreach (Canvas canvas in Engine.Active<Canvas>())
-        {
-            Collect(canvas.transform, list);
-        }
-        return list;
-    }
-
-    private static void Collect<T>(Transform t, List<T> list) where T : Component
-    {
-        if (t.gameObject.activeInHierarchy)
-        {
-            list.AddRange(t.gameObject.components.OfType<T>());
-            foreach (Transform child in t)
-            {
-                Collect(child, list);
-            }
-        }
-    }
-
     /// <summary>Taps the topmost active Button or Toggle of that name: down, then up on the next frame.</summary>
     public static void Click(string name)
     {
-        Selectable target = Drawn<Selectable>().LastOrDefault(s => s.name == name);
+        Selectable target = Canvas.DrawOrder<Selectable>().LastOrDefault(s => s.name == name);
         if (target == null)
         {
             Console.Error.WriteLine("Player: no active button or toggle named " + name);
