@@ -344,7 +344,7 @@ public class RoundTests
         foreach (Block b in row.Where(b => b != boss))
         {
             Vector3 p = b.transform.localPosition;
-            bool overlaps = Mathf.Abs(p.x - c.x) < G.stepX && Mathf.Abs(p.y - c.y) < G.stepX;
+            bool overlaps = System.Math.Abs(p.x - c.x) < G.stepX && System.Math.Abs(p.y - c.y) < G.stepX;
             Assert.False(overlaps);
         }
     }
