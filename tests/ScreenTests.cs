@@ -143,22 +143,24 @@ public class ScreenTests
         Assert.Equal("[btnBuy1]", Btn(show, "btnBuy1"));
         Assert.All(new[] { "btnBuy3", "btnBuy4", "btnBuy5" }, b => Assert.Contains("(greyed)", Btn(show, b)));
 
-        Game.Click("btnBuy1");
-        show = Game.Show();
-        Assert.Null(Btn(show, "btnBuy1"));
-        Assert.Equal("[btnUse1] off", Btn(show, "btnUse1"));
-        Assert.Equal(("100", 1, 0), (Game.Text("txtStar"), PlayerPrefs.GetInt("skin1"), PlayerPrefs.GetInt("used")));
-
-        Game.Click("btnUse1");
-        show = Game.Show();
-        Assert.Equal("[btnUse1] on", Btn(show, "btnUse1"));
-        Assert.Equal("使用中", TextAfter(show, "btnUse1", "Label"));
-        Assert.Equal((1, 1), (PlayerPrefs.GetInt("used"), MonoSingleton<CreateCtr>.Instance.effectSerial));
-
         Game.Click("btnBuy2");
         show = Game.Show();
-        Assert.Contains("(greyed)", Btn(show, "btnBuy2"));
-        Assert.Equal((100, 0), (Main.star, PlayerPrefs.GetInt("skin2")));
+        Assert.Null(Btn(show, "btnBuy2"));
+        Assert.Equal("[btnUse2] off", Btn(show, "btnUse2"));
+        Assert.Equal(("100", 1, 0), (Game.Text("txtStar"), PlayerPrefs.GetInt("skin2"), PlayerPrefs.GetInt("used")));
+
+        // The use toggles are one group: equipping skin 2 unchecks skin 0, and tapping it again keeps it on.
+        Game.Click("btnUse2");
+        Game.Click("btnUse2");
+        show = Game.Show();
+        Assert.Equal(("[btnUse2] on", "[btnUse0] off"), (Btn(show, "btnUse2"), Btn(show, "btnUse0")));
+        Assert.Equal(("使用中", "使用"), (TextAfter(show, "btnUse2", "Label"), TextAfter(show, "btnUse0", "Label")));
+        Assert.Equal((2, 2), (PlayerPrefs.GetInt("used"), MonoSingleton<CreateCtr>.Instance.effectSerial));
+
+        Game.Click("btnBuy1");
+        show = Game.Show();
+        Assert.Contains("(greyed)", Btn(show, "btnBuy1"));
+        Assert.Equal((100, 0), (Main.star, PlayerPrefs.GetInt("skin1")));
         Game.Click("imgBg");
         Assert.Equal("StartUICtr", Panels(Game.Show())[0]);
     }

@@ -207,6 +207,7 @@ namespace UnityEngine.UI
 
         [SerializeField] private bool m_IsOn;
         public ToggleEvent onValueChanged = new ToggleEvent();
+        public ToggleGroup group;
 
         public bool isOn
         {
@@ -216,9 +217,18 @@ namespace UnityEngine.UI
                 if (m_IsOn != value)
                 {
                     m_IsOn = value;
+                    foreach (Toggle other in Engine.Active<Toggle>().Where(t => value && group != null && t != this && t.group == group))
+                    {
+                        other.isOn = false;
+                    }
                     onValueChanged.Invoke(value);
                 }
             }
         }
+    }
+
+    /// <summary>Toggles that name the same group are exclusive: turning one on turns the others off.</summary>
+    public class ToggleGroup : UIBehaviour
+    {
     }
 }

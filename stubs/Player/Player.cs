@@ -156,7 +156,7 @@ public static class Player
                 }
                 else if (target is Toggle toggle)
                 {
-                    toggle.isOn = !toggle.isOn;
+                    toggle.isOn = !toggle.isOn || toggle.group != null; // a grouped toggle that is on stays on
                 }
             }
         };
