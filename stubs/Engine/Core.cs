@@ -52,11 +52,6 @@ namespace UnityEngine
             return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         }
 
-        public override string ToString()
-        {
-            return name + " (" + GetType().Name + ")";
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return Cloner.Instantiate(original, null, null, null);
@@ -110,10 +105,6 @@ namespace UnityEngine
         internal bool isAsset;
         private bool _active = true;
         private Transform _transform;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name) : this(name, false, false)
         {
@@ -184,15 +175,6 @@ namespace UnityEngine
             return c;
         }
 
-        internal void ReplaceTransform(Transform t)
-        {
-            components.Remove(_transform);
-            _transform = t;
-            t.Attach(this);
-            components.Remove(t);
-            components.Insert(0, t);
-        }
-
         public static GameObject Find(string name)
         {
             return Engine.scene.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
@@ -231,7 +213,6 @@ namespace UnityEngine
         public override string name
         {
             get { return _gameObject.name; }
-            set { _gameObject.name = value; }
         }
 
         public string tag
@@ -427,10 +408,8 @@ namespace UnityEngine
         internal static int _frameCount;
 
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime { get; } = 0.02f;
         public static float deltaTime => inFixedStep ? fixedDeltaTime : _deltaTime;
-        public static float unscaledDeltaTime { get; internal set; }
-        public static float time => (float)_time;
         internal static double timeAsDouble => _time;
         public static float realtimeSinceStartup => (float)realtime;
         public static int frameCount => _frameCount;
@@ -469,8 +448,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; internal set; } = 720;
-        public static int height { get; internal set; } = 1280;
+        public static int width { get; } = 720;
+        public static int height { get; } = 1280;
     }
 
     public static class Application
@@ -600,7 +579,6 @@ namespace UnityEngine
 
         public bool enabled
         {
-            get { return m_Enabled; }
             set { m_Enabled = value; }
         }
     }
@@ -630,24 +608,13 @@ namespace UnityEngine
         {
             bools[name] = value;
         }
-
-        public bool GetBool(string name)
-        {
-            return bools.TryGetValue(name, out bool v) && v;
-        }
     }
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public float volume = 1f;
         public bool mute;
         public bool loop;
-
-        public void Play()
-        {
-            PlayOneShot(clip, 1f);
-        }
 
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
@@ -816,7 +783,6 @@ namespace UnityEngine
         internal static void Frame(float dt = 1f / 60f)
         {
             Time._frameCount++;
-            Time.unscaledDeltaTime = dt;
             Time.realtime += dt;
             Time._deltaTime = dt * Time.timeScale;
             Time._time += Time._deltaTime;

@@ -19,8 +19,6 @@ namespace DG.Tweening
 
     public enum LogBehaviour
     {
-        Default,
-        Verbose,
         ErrorsOnly
     }
 
@@ -36,16 +34,7 @@ namespace DG.Tweening
         Unset,
         Linear,
         InQuad,
-        OutQuad,
         InOutQuad
-    }
-
-    public enum RotateMode
-    {
-        Fast,
-        FastBeyond360,
-        WorldAxisAdd,
-        LocalAxisAdd
     }
 
     public static class DOTween
@@ -478,49 +467,44 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
-        public static float Duration(this Tween t, bool includeLoops = true)
+        public static float Duration(this Tween t)
         {
-            if (!includeLoops)
-            {
-                return t.duration;
-            }
             return t.FullDuration;
         }
     }
 
     public static class ShortcutExtensions
     {
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
         {
-            return new Tweener(target, () => target.position, v => target.position = Snap(v, snapping), endValue, duration);
+            return new Tweener(target, () => target.position, v => target.position = v, endValue, duration);
         }
 
-        public static Tweener DOMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOMoveX(this Transform target, float endValue, float duration)
         {
             return new Tweener(target, () => target.position, v =>
             {
                 Vector3 p = target.position;
-                p.x = Snap(v, snapping).x;
+                p.x = v.x;
                 target.position = p;
             }, new Vector3(endValue, 0, 0), duration);
         }
 
-        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOMoveY(this Transform target, float endValue, float duration)
         {
             return new Tweener(target, () => target.position, v =>
             {
                 Vector3 p = target.position;
-                p.y = Snap(v, snapping).y;
+                p.y = v.y;
                 target.position = p;
             }, new Vector3(0, endValue, 0), duration);
         }
 
-        // Fast takes the shorter way round on each axis; the axis-add modes rotate by endValue.
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        // Takes the shorter way round on each axis.
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration)
         {
             Tweener t = new Tweener(target, () => target.eulerAngles, v => target.eulerAngles = v, endValue, duration);
-            t.shortestAngles = mode == RotateMode.Fast;
-            t.isRelative = mode == RotateMode.WorldAxisAdd || mode == RotateMode.LocalAxisAdd;
+            t.shortestAngles = true;
             return t;
         }
 
@@ -540,25 +524,15 @@ namespace DG.Tweening
         }
 
         // Adds only the change since its previous step, so several of these on one object add up.
-        public static Tweener DOBlendableLocalMoveBy(this Transform target, Vector3 byValue, float duration, bool snapping = false)
+        public static Tweener DOBlendableLocalMoveBy(this Transform target, Vector3 byValue, float duration)
         {
             Vector3 moved = new Vector3(0, 0, 0);
             return new Tweener(target, () => moved, v =>
             {
-                v = Snap(v, snapping);
                 Vector3 step = v - moved;
                 moved = v;
                 target.localPosition = target.localPosition + step;
             }, byValue, duration);
-        }
-
-        private static Vector3 Snap(Vector3 v, bool snapping)
-        {
-            if (!snapping)
-            {
-                return v;
-            }
-            return new Vector3((float)Math.Round(v.x), (float)Math.Round(v.y), (float)Math.Round(v.z));
         }
     }
 

@@ -15,7 +15,7 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         [field: SerializeField] public bool isTrigger { get; set; }
-        [field: SerializeField] public Vector2 offset { get; set; }
+        public Vector2 offset { get; }
     }
 
     public class BoxCollider2D : Collider2D
@@ -40,7 +40,7 @@ namespace UnityEngine
 
         public Vector2 velocity { get; set; }
         [field: SerializeField] public float gravityScale { get; set; } = 1f;
-        [field: SerializeField] public float mass { get; set; } = 1f;
+        public float mass { get; } = 1f;
 
         public void AddRelativeForce(Vector2 relativeForce, ForceMode2D mode = ForceMode2D.Force)
         {
@@ -60,16 +60,12 @@ namespace UnityEngine
     {
         internal Collision2D(Collider2D other)
         {
-            collider = other;
             gameObject = other.gameObject;
             transform = other.transform;
-            rigidbody = other.gameObject.GetComponent<Rigidbody2D>();
         }
 
         public GameObject gameObject { get; }
         public Transform transform { get; }
-        public Collider2D collider { get; }
-        public Rigidbody2D rigidbody { get; }
     }
 
     public struct Ray2D
@@ -87,7 +83,6 @@ namespace UnityEngine
         public Vector2 direction
         {
             get { return _direction; }
-            set { _direction = value.normalized; }
         }
     }
 
@@ -96,8 +91,6 @@ namespace UnityEngine
         public Collider2D collider { get; set; }
         public Vector2 point { get; set; }
         public Vector2 normal { get; set; }
-        public float distance { get; set; }
-        public float fraction { get; set; }
     }
 
     public static class Physics2D
@@ -138,9 +131,7 @@ namespace UnityEngine
                 {
                     collider = box,
                     point = origin + dir * t,
-                    normal = normal,
-                    distance = t,
-                    fraction = float.IsInfinity(distance) || distance <= 0f ? 0f : t / distance
+                    normal = normal
                 };
             }
             return best;
@@ -373,11 +364,6 @@ namespace UnityEngine
             {
                 return (ReferenceEquals(A, other.A) && ReferenceEquals(B, other.B))
                     || (ReferenceEquals(A, other.B) && ReferenceEquals(B, other.A));
-            }
-
-            public override bool Equals(object obj)
-            {
-                return obj is Pair other && Equals(other);
             }
 
             public override int GetHashCode()

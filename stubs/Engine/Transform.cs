@@ -46,7 +46,6 @@ namespace UnityEngine
 
         public Vector3 lossyScale => _parent is null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
         public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
         public int childCount => children.Count;
 
         public Vector3 TransformPoint(Vector3 p)
