@@ -217,9 +217,12 @@ namespace UnityEngine.UI
                 if (m_IsOn != value)
                 {
                     m_IsOn = value;
-                    foreach (Toggle other in Engine.Active<Toggle>().Where(t => value && group != null && t != this && t.group == group))
+                    if (value && group != null)
                     {
-                        other.isOn = false;
+                        foreach (Toggle other in Engine.Active<Toggle>().Where(t => t != this && t.group == group))
+                        {
+                            other.isOn = false;
+                        }
                     }
                     onValueChanged.Invoke(value);
                 }
