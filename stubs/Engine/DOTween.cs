@@ -40,18 +40,14 @@ namespace DG.Tweening
     public static class DOTween
     {
         internal static bool useSafeMode = true;
-        internal static LogBehaviour logBehaviour = LogBehaviour.ErrorsOnly;
 
-        // Tweens are never recycled here, so recycleAllByDefault has no effect.
+        // Tweens are never recycled here, so recycleAllByDefault has no effect; ErrorsOnly, the only
+        // log behaviour, logs nothing for an error that safe mode takes care of.
         public static void Init(bool? recycleAllByDefault = null, bool? useSafeMode = null, LogBehaviour? logBehaviour = null)
         {
             if (useSafeMode.HasValue)
             {
                 DOTween.useSafeMode = useSafeMode.Value;
-            }
-            if (logBehaviour.HasValue)
-            {
-                DOTween.logBehaviour = logBehaviour.Value;
             }
         }
 
@@ -403,16 +399,8 @@ namespace DG.Tweening
             {
                 t.onComplete();
             }
-            catch (Exception e)
+            catch (Exception) when (DOTween.useSafeMode)
             {
-                if (!DOTween.useSafeMode)
-                {
-                    throw;
-                }
-                if (DOTween.logBehaviour != LogBehaviour.ErrorsOnly)
-                {
-                    Debug.Log("DOTween: an error inside a tween callback was taken care of: " + e.Message);
-                }
             }
         }
     }
