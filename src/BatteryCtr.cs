@@ -88,8 +88,8 @@ public class BatteryCtr : MonoBehaviour
 
                 Vector3 vvv = Vector3.zero;
                 vvv = new Vector3(Input.mousePosition.x, Input.mousePosition.y,0);
-                // The first pressed frame only records the drag origin, which afterwards is never
-                // cleared.
+                // The first pressed frame only records the drag origin; the release clears it for the
+                // next press.
                 if (_basePostion == Vector3.zero)
                 {
                     _basePostion = vvv;
@@ -130,6 +130,7 @@ public class BatteryCtr : MonoBehaviour
             if (Input.GetMouseButtonUp(0))
             {
                 isClick = false;
+                _basePostion = Vector3.zero;
                 MonoSingleton<ArrowLine>.Instance.transform.gameObject.SetActive(false);
             }
 

@@ -140,9 +140,6 @@ public class CreateCtr : MonoSingleton<CreateCtr>
     void AllotBlockValue(int BlockCount)
     {
         ValueList.Clear();
-        // This retry counter is shared by all cut points in one call, so redraws of duplicates are
-        // capped at BlockCount - 1 in total.
-        var a = 0;
         if (!GameMain.Instance.GameStart)
         {
             var list = new List<int>();
@@ -150,10 +147,11 @@ public class CreateCtr : MonoSingleton<CreateCtr>
             {
                 var b = UnityEngine.Random.Range(1, GameMain.Instance.SumBlockValue());
 
+                // A duplicate is redrawn while a free cut point is left; only a sum below BlockCount
+                // leaves none, and then a part of zero can't be avoided.
                 while (list.Contains(b))
                 {
-                    a++;
-                    if (a > BlockCount - 1)
+                    if (list.Count >= GameMain.Instance.SumBlockValue() - 1)
                         break;
                     b = UnityEngine.Random.Range(1, GameMain.Instance.SumBlockValue());
                 }
@@ -354,6 +352,7 @@ public class CreateCtr : MonoSingleton<CreateCtr>
                     grids.Clear();
                     selectedPos.Clear();
                     grids2.Clear();
+                    specials.Clear();
                     // SumBlockValue is added once per row, so with a row total of 20 the boss is
                     // worth 40.
                     sum += GameMain.Instance.SumBlockValue();

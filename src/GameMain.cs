@@ -605,10 +605,11 @@ public class GameMain : MonoSingleton<GameMain>
     /// <param name="buffTime"></param>
     public void Startbuff(BuffType bt, int buffTime)
     {
+        StopCoroutine("BuffTimeReduce");
         StopBuff();
         Singleton<QEventSingleton>.Instance.RunEvent(EventName.ShowBuffTime, (int)bt);
         this.bt1 = bt;
-        StartCoroutine(BuffTimeReduce(buffTime));
+        StartCoroutine("BuffTimeReduce", buffTime);
     }
 
     /// <summary>

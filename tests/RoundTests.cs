@@ -158,11 +158,17 @@ public class RoundTests
         Reward(SpecialType.buff, BuffType.BuffSpeed);
         Assert.Equal(speed * 2, G.ballSpeed);
         Assert.Contains("<imgBuffTime> sprite=imgSpeedTime", Game.Show());
+        Game.Wait(4f);
         int fire = G.firepower;
         Reward(SpecialType.buff, BuffType.BuffFirePower);
         Assert.Equal(fire * 2, G.firepower);
         Assert.Equal(speed, G.ballSpeed);
         Assert.Contains("<imgBreath> sprite=BLN_2", Game.Show());
+        // The replaced speed buff's timer would run out here; the fire buff keeps its own 8 s.
+        Game.Wait(5f);
+        Assert.Equal(fire * 2, G.firepower);
+        Game.Wait(3.5f);
+        Assert.Equal(fire, G.firepower);
     }
 
     [Fact]
@@ -309,7 +315,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void Rules_AllotBlockValue_PartsAddUpToRowValue()
+    public void Rules_AllotBlockValue_PartsArePositiveAndAddUpToRowValue()
     {
         Game.Launch();
         G.GameStart = false;
@@ -319,9 +325,14 @@ public class RoundTests
         var parts = (List<int>)typeof(CreateCtr).GetField("ValueList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CreateCtr.Instance);
         foreach (int n in new[] { 2, 4, 7 })
         {
-            allot.Invoke(CreateCtr.Instance, new object[] { n });
-            Assert.Equal(n, parts.Count);
-            Assert.Equal(G.SumBlockValue(), parts.Sum());
+            // Cut points often repeat on a small row value; each repeat must be drawn again.
+            for (int k = 0; k < 20; k++)
+            {
+                allot.Invoke(CreateCtr.Instance, new object[] { n });
+                Assert.Equal(n, parts.Count);
+                Assert.Equal(G.SumBlockValue(), parts.Sum());
+                Assert.DoesNotContain(0, parts);
+            }
         }
     }
 
