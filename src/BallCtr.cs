@@ -33,13 +33,16 @@ public class BallCtr : MonoBehaviour
         // turned 1 to 9 degrees.
         if (Vector3.Angle(rigi.velocity, Vector3.right) == 0 || Vector3.Angle(rigi.velocity, Vector3.right) == 180)
         {
-            rigi.velocity = MonoSingleton<GameMain>.Instance.ballSpeed * RotationMatrix(rigi.velocity, Random.Range(1, 10));
+            rigi.velocity = MonoSingleton<GameMain>.Instance.ballSpeed * RotationMatrix(rigi.velocity.normalized, Random.Range(1, 10));
             Debug.Log("change");
         }
-        // A zero vector normalises to zero, so a stopped ball can never restart and is removed.
+        // A zero vector normalises to zero, so a stopped ball can never restart and is removed,
+        // freeing its slot as at the recycle border.
         if (rigi.velocity==Vector2.zero)
         {
             Destroy(this.gameObject);
+            MonoSingleton<GameMain>.Instance.ballList.Remove(this.gameObject);
+            MonoSingleton<GameMain>.Instance.ShootBallCount--;
         }
     }
 

@@ -21,6 +21,7 @@ public class ImportDate
         if (text == null)
         {
             Debug.LogWarning("文件不存在，请查看文件路径是否有误！  " + name);
+            return null;
         }
         //按换行符分割文本
         string[] datestr = text.text.Split('\n');
@@ -57,6 +58,7 @@ public class ImportDate
         if (strs == null) //如果字符串长度为空
         {
             Debug.LogWarning("传入参数为null!");
+            return null;
         }
         //new 一个list用于最终都返回
         Dictionary<string, string> temp = new Dictionary<string, string>();
@@ -68,7 +70,7 @@ public class ImportDate
             ///按 & 进行分割字符串
             string[] part = linestr.Split('&');
             //如果两者不为null时，才添加，为0时也不可以添加
-            if (!string.IsNullOrEmpty(part[0]) && !string.IsNullOrEmpty(part[1]))
+            if (part.Length > 1 && !string.IsNullOrEmpty(part[0]) && !string.IsNullOrEmpty(part[1]))
             {
                 //列表添加数据
                 temp.Add(part[0], part[1]);

@@ -24,6 +24,9 @@ public class InGameUICtr : QUIPanel
 
     BatteryCtr batC;
 
+    Sequence seq;
+    Tween breathFade;
+
     public override void Init()
     {
         txt_StarCount = GetGo<Text>("txtStar");
@@ -77,6 +80,13 @@ public class InGameUICtr : QUIPanel
         Debug.Log("ShowBuffImg " + i);
         // Stopping by name only works because the coroutine is also started by name below.
         StopCoroutine("ImgBuffTimeMove");
+        // A banner still sliding is stopped and parked again, as the stopped coroutine would have
+        // done, so the new slide starts from 900.
+        if (seq != null)
+        {
+            seq.Kill();
+        }
+        img_BuffTime.transform.localPosition = new Vector3(900, 0, 0);
 
         // Buff index 0, 1 and 2 pick the ice, speed and fire banner; any other value keeps
         // whatever sprite was set before.
@@ -100,7 +110,7 @@ public class InGameUICtr : QUIPanel
 
     System.Collections.IEnumerator ImgBuffTimeMove()
     {
-        Sequence seq = DOTween.Sequence();
+        seq = DOTween.Sequence();
         // Two moves of -900 each: the first brings the banner from 900 to 0, the second pushes it
         // on to -900, off the left edge.
         seq.Append(img_BuffTime.transform.DOBlendableLocalMoveBy(new Vector3(-900, 0, 0), 0.5f).SetEase(Ease.Linear))
@@ -210,6 +220,7 @@ public class InGameUICtr : QUIPanel
 
     void ShowBreath2(float serial)
     {
+        StopCoroutine("EBreath");
         string str = "UI/BLN_" + serial;
         img_Breath.sprite = Resources.Load<Sprite>(str);
         img_Breath.enabled = true;
@@ -221,8 +232,12 @@ public class InGameUICtr : QUIPanel
     /// </summary>
     System.Collections.IEnumerator EBreath(int buffTime)
     {
-        // Yoyo with -1 loops pulses alpha between full and zero until the image is hidden.
-        img_Breath.GetComponent<Image>().DOFade(0, 1).SetLoops(-1, LoopType.Yoyo);
+        // Yoyo with -1 loops pulses alpha between full and zero until the next glow kills it.
+        if (breathFade != null)
+        {
+            breathFade.Kill();
+        }
+        breathFade = img_Breath.GetComponent<Image>().DOFade(0, 1).SetLoops(-1, LoopType.Yoyo);
 
         // Scaled time, so the glow duration pauses while time scale is 0.
         yield return new WaitForSeconds(buffTime);

@@ -74,15 +74,15 @@ public class QUISingleton : Singleton<QUISingleton>
             _panel = _stackAllPopup.Pop();
             _panel.Exit();
 
-            // When true, the popup now on top is shown again, or the current window if no popup is
-            // left. When false, the layer below is left as it is.
+            // When true, the popup now on top is shown again, or the current window, if one was
+            // opened, when no popup is left. When false, the layer below is left as it is.
             if (_IsUpdate)
             {
                 if (0 < _stackAllPopup.Count)
                 {
                     _stackAllPopup.Peek().Enter();
                 }
-                else
+                else if (_nowPopup != null)
                 {
                     _nowPopup.Enter();
                 }

@@ -83,7 +83,8 @@ public class SettlementUICtr : QUIPanel
         UpdateFireLevel();
         UpdateSpeedLevel();
         // Counts the round's earnings into the shown total after a delay.
-        StartCoroutine(StarReduce());
+        // Started by name so the upgrades' StopCoroutine("StarReduce") can find it.
+        StartCoroutine("StarReduce");
     }
 
     void InitStar()
@@ -184,15 +185,16 @@ public class SettlementUICtr : QUIPanel
     {
         if (GameMain.Instance.IsUpgrade(1))
         {
-            // Upgrades show the new total immediately, so the running count is dropped by zeroing
-            // the pending amount.
-            StopCoroutine(StarReduce());
+            // Upgrades show the new total immediately, so the running count is stopped and the
+            // pending amount zeroed.
+            StopCoroutine("StarReduce");
             GameMain.Instance.star -= GameMain.Instance.UpgradeCountCost();
             GameMain.Instance.ballCountLevel++;
             GameMain.Instance.ballCount = GameMain.Instance.UpgradeCount();
             starTemp1 = GameMain.Instance.star;
-            // With zero pending, a still-running count-up loop ends on its next check.
+            // Nothing is left to count, so the earnings label is hidden as at the loop's end.
             starTemp2 = 0;
+            txt_CurrentStar.enabled = false;
             UpdateBall();
             UpdateBallCost();
             UpdateStarCount();
@@ -205,12 +207,13 @@ public class SettlementUICtr : QUIPanel
     {
         if (GameMain.Instance.IsUpgrade(2))
         {
-            StopCoroutine(StarReduce());
+            StopCoroutine("StarReduce");
             GameMain.Instance.star -= GameMain.Instance.UpgradeFireCost();
             GameMain.Instance.firepowerLevel++;
             GameMain.Instance.firepower = GameMain.Instance.UpgradeFire();
             starTemp1 = GameMain.Instance.star;
             starTemp2 = 0;
+            txt_CurrentStar.enabled = false;
             ChangeBtnColor();
             UpdateFireLevel();
             UpdateFireCost();
@@ -225,13 +228,14 @@ public class SettlementUICtr : QUIPanel
         {
             if (starTemp2 > 0)
             {
-                StopCoroutine(StarReduce());
+                StopCoroutine("StarReduce");
             }
             GameMain.Instance.star -= GameMain.Instance.UpgradeSpeedCost();
             GameMain.Instance.ballSpeedLevel++;
             GameMain.Instance.ballSpeed = GameMain.Instance.UpgradeSpeed();
             starTemp1 = GameMain.Instance.star;
             starTemp2 = 0;
+            txt_CurrentStar.enabled = false;
             ChangeBtnColor();
             UpdateSpeedLevel();
             UpdateSpeedCost();

@@ -285,9 +285,8 @@ public class StartUICtr : QUIPanel
     {
         GameObject[] game = allObj.ToArray();
         float[] ff = allPos.ToArray();
-        // The items are hidden only after each move has started and one more frame has passed.
-        // Wait returns after starting them and does not wait for them to arrive, so closing items
-        // can vanish before they reach -50.
+        // The items are hidden one frame after Wait returns. When closing, Wait waits for the last
+        // item, the one with the longest way back, so all have reached -50 by then.
         yield return StartCoroutine(Wait(isDown));
         yield return null;
         for (int i = 0; i < game.Length; i++)
@@ -304,6 +303,7 @@ public class StartUICtr : QUIPanel
     {
         GameObject[] game = allObj.ToArray();
         float[] ff = allPos.ToArray();
+        Coroutine lastUp = null;
         for (int i = 0; i < game.Length; i++)
         {
             if (isDown)
@@ -312,10 +312,10 @@ public class StartUICtr : QUIPanel
             }
             else
             {
-                StartCoroutine(GoToPointUpItem(game[i], ff[i], isDown, (game.Length - 1) == i ? true : false));
+                lastUp = StartCoroutine(GoToPointUpItem(game[i], ff[i], isDown, (game.Length - 1) == i ? true : false));
             }
         }
-        yield return null;
+        yield return lastUp;
     }
 
     private float shiftY = 15;

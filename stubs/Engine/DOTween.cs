@@ -459,6 +459,12 @@ namespace DG.Tweening
         {
             return t.FullDuration;
         }
+
+        // A killed tween (or sequence, with the tweens in it) stops where it is.
+        public static void Kill(this Tween t)
+        {
+            t.isKilled = true;
+        }
     }
 
     public static class ShortcutExtensions
