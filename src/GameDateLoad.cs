@@ -109,7 +109,7 @@ public class GameDateLoad : MonoSingleton<GameDateLoad>
             //调用导入数据方法，将数据获得
             strtotle = ImportDate.GetStrs(_Type + "/" + textAssetName[i]);
             //调用整合绑到文本，  将string和第一行数据配对
-            dictotle = GetInfoToltal(strtotle[0], strtotle);
+            dictotle = strtotle == null ? null : GetInfoToltal(strtotle[0], strtotle);
             if (dictotle != null)
             {
                 dicAllWords.Add(textAssetName[i], dictotle);
