@@ -263,11 +263,11 @@ public class CreateCtr : MonoSingleton<CreateCtr>
                     {
                         var tmp = UnityEngine.Random.Range(0, 100);
                         // Range(0, 100) gives 0 to 99, so a roll of 39 or less, 40% of draws,
-                        // picks type 0 and the rest type 1.
+                        // picks a star and the rest a ball.
                         if (tmp <= 39)
-                            st = 0;
+                            st = SpecialType.star;
                         else
-                            st = (SpecialType)1;//star或放大縮小的block
+                            st = SpecialType.ball;//star或放大縮小的block
                         // The buff block only appears from wave 2 on, on row 4, and at most once
                         // per wave.
                         if (GameMain.Instance.LineNum == 4 && GameMain.Instance.currentWave > 1 && !GameMain.Instance.isBuffCreated)
@@ -333,9 +333,9 @@ public class CreateCtr : MonoSingleton<CreateCtr>
                         {
                             var tmp = UnityEngine.Random.Range(0, 100);
                             if (tmp <= 39)
-                                st = 0;
+                                st = SpecialType.star;
                             else
-                                st = (SpecialType)1;//star或放大縮小的block
+                                st = SpecialType.ball;//star或放大縮小的block
                             if (GameMain.Instance.LineNum == 4 && !GameMain.Instance.isBuffCreated)
                             {
                                 st = SpecialType.buff;//一開始四行要有一個buff block

@@ -621,7 +621,7 @@ public class GameMain : MonoSingleton<GameMain>
     {
         tempSerial = (int)bt1;
         Debug.Log("tempSerial " + tempSerial);
-        if ((int)bt1 == 0)
+        if (bt1 == BuffType.BuffIce)
         {
             blockSetSpeed = 0;
             Debug.Log("buffTimeIce " + buffTime);
@@ -647,7 +647,7 @@ public class GameMain : MonoSingleton<GameMain>
     /// </summary>
     void StopBuff()
     {
-        if ((int)bt1 == 0)
+        if (bt1 == BuffType.BuffIce)
         {
             blockSetSpeed = 0.3f;
         }
