@@ -96,28 +96,28 @@ public class ArrowLine : MonoSingleton<ArrowLine>
 
             Vector2 rayorigin = new Vector2(transform.position.x, transform.position.y);
             Vector2 reflectDir = Vector2.zero;
-            Ray2D temp = new Ray2D(rayorigin, vector);
+            Ray2D ray = new Ray2D(rayorigin, vector);
 
             int currentTrack = 0;
-            Vector2 [] allPoitons = new Vector2[maxTrack];
+            Vector2 [] allPoints = new Vector2[maxTrack];
             do
             {
                 if (currentTrack == 0)
                 {
-                    Debug.DrawRay(temp.origin, temp.direction * 10, Color.blue);
+                    Debug.DrawRay(ray.origin, ray.direction * 10, Color.blue);
                     // Only layer 11 is hit, up to 100 units away.
-                    RaycastHit2D hit = Physics2D.Raycast(temp.origin, temp.direction, 100, 1 << 11);
+                    RaycastHit2D hit = Physics2D.Raycast(ray.origin, ray.direction, 100, 1 << 11);
                     if (hit.collider == null)    //没有碰撞内容
                         break;
-                    reflectDir = Vector2.Reflect(temp.direction, hit.normal);
+                    reflectDir = Vector2.Reflect(ray.direction, hit.normal);
                     // The next ray starts off the wall by the circle radius plus 0.01, so it does
                     // not hit the same collider again.
-                    Vector2 temVector2 = GetOffsetVector2(hit.normal, circleRadius) ;
-                    temp = new Ray2D(hit.point + temVector2, reflectDir);
+                    Vector2 offset = GetOffsetVector2(hit.normal, circleRadius) ;
+                    ray = new Ray2D(hit.point + offset, reflectDir);
 
                     Debug.DrawRay(hit.point, hit.normal * 3, Color.yellow);
                     Debug.DrawRay(hit.point, reflectDir * 5, Color.green);
-                    allPoitons[currentTrack] = hit.point;
+                    allPoints[currentTrack] = hit.point;
                     currentTrack++;
                     // The second sprite is shown only once a second hit is found. If the first ray
                     // misses, the state from the last call stays.
@@ -125,30 +125,30 @@ public class ArrowLine : MonoSingleton<ArrowLine>
                 }
                 else
                 {
-                    RaycastHit2D hit = Physics2D.Raycast(temp.origin, temp.direction, 100, 1 << 11);
+                    RaycastHit2D hit = Physics2D.Raycast(ray.origin, ray.direction, 100, 1 << 11);
                     if (hit.collider == null)    //没有碰撞内容
                         break;
-                    reflectDir = Vector2.Reflect(temp.direction, hit.normal);
-                    var temVectort2 = GetOffsetVector2(hit.normal, circleRadius);
-                    temp = new Ray2D(hit.point+temVectort2, reflectDir);
+                    reflectDir = Vector2.Reflect(ray.direction, hit.normal);
+                    var offset = GetOffsetVector2(hit.normal, circleRadius);
+                    ray = new Ray2D(hit.point+offset, reflectDir);
                     Debug.DrawRay(hit.point, hit.normal * 3, Color.yellow);
                     Debug.DrawRay(hit.point, reflectDir * 5, Color.red);
-                    allPoitons[currentTrack] = hit.point;
+                    allPoints[currentTrack] = hit.point;
                     currentTrack++;
                     _refractionRenderer.enabled = true;
                 }
             } while (currentTrack < maxTrack );
 
-            var orginSISZE = _lineSpriteRenderer.size;
+            var originSize = _lineSpriteRenderer.size;
             // The world distance to the first hit is scaled into sprite height. For example, 2
             // units gives 10.
-            Vector2 size2 = new Vector2(orginSISZE.x, Vector2.Distance(allPoitons[0], rayorigin)*5);
+            Vector2 size2 = new Vector2(originSize.x, Vector2.Distance(allPoints[0], rayorigin)*5);
             _lineSpriteRenderer.size = size2;
 
-            size2 = new Vector2(_lineSpriteRenderer.size.x, (Vector2.Distance(allPoitons[0], allPoitons[1])- circleRadius) * 3);
+            size2 = new Vector2(_lineSpriteRenderer.size.x, (Vector2.Distance(allPoints[0], allPoints[1])- circleRadius) * 3);
             _refractionRenderer.size = size2;
-            _refractionRenderer.transform.position = new Vector2(allPoitons[0].x,allPoitons[0].y);
-            Vector2 _refractionDir = allPoitons[1] - allPoitons[0];
+            _refractionRenderer.transform.position = new Vector2(allPoints[0].x,allPoints[0].y);
+            Vector2 _refractionDir = allPoints[1] - allPoints[0];
             // Atan covers only -90 to 90 degrees, so 180 is added for leftward directions. For
             // example, (-1, 1) gives -45, then 135.
             var _refractionAngle= Mathf.Atan(_refractionDir.y / _refractionDir.x) * Mathf.Rad2Deg;

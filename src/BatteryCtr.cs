@@ -45,7 +45,7 @@ public class BatteryCtr : MonoBehaviour
 
     private bool _isReadyAngle;
 
-    private int temp = 1;
+    private int nearestRow = 1;
 
     void Start()
     {
@@ -86,21 +86,18 @@ public class BatteryCtr : MonoBehaviour
                 startPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                 isClick = true;
 
-                Vector3 vvv = Vector3.zero;
-                vvv = new Vector3(Input.mousePosition.x, Input.mousePosition.y,0);
+                Vector3 pointerPos = new Vector3(Input.mousePosition.x, Input.mousePosition.y,0);
                 // The first pressed frame only records the drag origin; the release clears it for the
                 // next press.
                 if (_basePostion == Vector3.zero)
                 {
-                    _basePostion = vvv;
+                    _basePostion = pointerPos;
                     return;
                 }
 
-                var asasd = vvv - _basePostion;
-
                 //两点算距离 用十字星方向减去离圆心的坐标点
 
-                float fDistance = Vector3.Distance(_basePostion, vvv);
+                float fDistance = Vector3.Distance(_basePostion, pointerPos);
 
                 // Drag length as a fraction of 0.2 × diagonal, capped at 1; e.g. a 2000 px
                 // diagonal gives 400 px, so a 200 px drag yields 0.5.
@@ -201,31 +198,31 @@ public class BatteryCtr : MonoBehaviour
     /// </summary>
     private float Near()
     {
-        int temp1 = 1;
+        int steps = 1;
         //寻找最近的方块给小球設距離 
-        while (!MonoSingleton<CreateCtr>.Instance.gridDic.ContainsKey(temp))
+        while (!MonoSingleton<CreateCtr>.Instance.gridDic.ContainsKey(nearestRow))
         {
-            temp1 += 1;
+            steps += 1;
             // Caps the search at 12 steps so a nearly empty gridDic cannot hang the frame.
-            if (temp1>12)
+            if (steps>12)
             {
                 break;
             }
-            temp +=1;
+            nearestRow +=1;
         }
 
-        float tempdistance = 0;
-        if (MonoSingleton<CreateCtr>.Instance.gridDic.ContainsKey(temp))
+        float distance = 0;
+        if (MonoSingleton<CreateCtr>.Instance.gridDic.ContainsKey(nearestRow))
         {
-            nearest = MonoSingleton<CreateCtr>.Instance.gridDic[temp];
-            tempdistance = Vector3.Distance(new Vector3(0, transform.position.y), new Vector3(0, nearest.position.y));
+            nearest = MonoSingleton<CreateCtr>.Instance.gridDic[nearestRow];
+            distance = Vector3.Distance(new Vector3(0, transform.position.y), new Vector3(0, nearest.position.y));
         }
-        if (temp >12)
+        if (nearestRow >12)
         {
-            temp = 1;          
+            nearestRow = 1;          
         }
 
-        return tempdistance * 100;
+        return distance * 100;
        
     }
 

@@ -93,27 +93,22 @@ public class Block : MonoBehaviour
         // value.
         if (count < num * 0.1f)
         {
-            var color = Color.Lerp(_colors[1], _colors[0], 0.1f);
             level = 0;
         }
         else if (count >= 0.1f * num && count < 0.2 * num)
         {
-            var color = Color.Lerp(_colors[2], _colors[1], 0.1f);
             level = 1;
         }
         else if (count >= 0.2f * num && count < 0.35 * num)
         {
-            var color = Color.Lerp(_colors[3], _colors[2], 0.1f);
             level = 2;
         }
         else if (count >= 0.35f * num && count < 0.5f * num)
         {
-            var color = Color.Lerp(_colors[3], _colors[2], 0.1f);
             level = 3;
         }
         else if (count >= 0.5f * num)
         {
-            var color = Color.Lerp(_colors[4], _colors[3], 0.1f);
             level = 4;
         }
 
@@ -193,7 +188,7 @@ public class Block : MonoBehaviour
     {
         string url = "Prefabs/Effects/" + name;
         Debug.Log(url);
-        GameObject firecamera = GameObject.Instantiate(Resources.Load<GameObject>(url), tf.position, Quaternion.identity, tf);
+        GameObject.Instantiate(Resources.Load<GameObject>(url), tf.position, Quaternion.identity, tf);
 
 
     }

@@ -74,7 +74,6 @@ public class GameDateLoad : MonoSingleton<GameDateLoad>
         foreach (KeyValuePair<int, Dictionary<string, string>> item in dic)
         {
             int key = item.Key;
-            Dictionary<string, string> id = item.Value;
             foreach (var tem in item.Value)
             {
                 UnityEngine.Debug.Log(" id:  " + key + "  " + tem.Key + "   :" + tem.Value);

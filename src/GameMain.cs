@@ -524,14 +524,10 @@ public class GameMain : MonoSingleton<GameMain>
 
     private void SetUpLevelBounds()
     {
-        var cameraMain = Camera.main;                   //获取相机
-        var height = 2f * cameraMain.orthographicSize;         //高度
-        var width = height * cameraMain.aspect;             //支持的宽度
         Debug.Log("stepX " + stepX);                        //打印方块宽度
 
         float otherArea = 1.15f;
         float otherArea2 = 1.1f;
-        float xPos = stepX / 2;
         bottomLimit = new Vector3(0, screenRect.yMin + otherArea2, 0);
         Debug.Log("otherArea2 " + otherArea2);
         Debug.Log("bottomLimit " + bottomLimit);

@@ -9,7 +9,7 @@ public class MIManager : MonoSingleton<MIManager>
     private string MessageFromAndroid;
     AndroidJavaClass _jc;
     AndroidJavaObject _jo;
-    string m_strss = string.Empty;
+    string m_strMessages = string.Empty;
 
     void Start()
     {
@@ -97,6 +97,6 @@ public class MIManager : MonoSingleton<MIManager>
     /// <param name="str"></param>
     public void Messgae(string str)
     {
-        m_strss += str + "   ";
+        m_strMessages += str + "   ";
     }
 }

@@ -205,14 +205,14 @@ public class QUISingleton : Singleton<QUISingleton>
         // Every field of PanelPath, private ones included, must hold a Resources path to a prefab
         // with a QUIPanel. A missing prefab throws, and two prefabs with the same panel type make
         // Add throw.
-        FieldInfo[] fifld = t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+        FieldInfo[] fields = t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
 
-        int _length = fifld.Length;
+        int _length = fields.Length;
         string _panelPath = string.Empty;
         QUIPanel _panel = null;
         for (int i = 0; i < _length; i++)
         {
-            _panelPath = fifld[i].GetValue(panelpath).ToString();
+            _panelPath = fields[i].GetValue(panelpath).ToString();
             _panel = Resources.Load<GameObject>(_panelPath).GetComponent<QUIPanel>();
             _dicAllPanelPrefab.Add(_panel.GetType(), _panel.gameObject);
         }

@@ -4,7 +4,7 @@ using UnityEngine;
 public class SetColor : Singleton<SetColor>
 {
     TextAsset txtColor;
-    int temp;
+    int paletteIndex;
     public Dictionary<int, List<Color>> colorDic = new Dictionary<int, List<Color>>();                    //颜色字典
 
     private SetColor()
@@ -37,8 +37,8 @@ public class SetColor : Singleton<SetColor>
             {
                 colorList.Add(HexToColor(hexColor2[i]));
             }
-            colorDic.Add(temp, colorList);
-            temp++;
+            colorDic.Add(paletteIndex, colorList);
+            paletteIndex++;
         }
     }
 

@@ -28,7 +28,7 @@ public class SkinUICtr : QUIPanel
 
     private Button btn_Bg;   //返回开始界面的按钮
 
-    private int temp;
+    private int selectedSkin;
     private int unlockCost1 = 300;
     private int unlockCost2 = 300;
     private int unlockCost3 = 1500;
@@ -80,7 +80,7 @@ public class SkinUICtr : QUIPanel
         AddEventOnBtn(btn_BuyStar, OnClickAddStar);
 
         //初始选中0
-        temp = 0;
+        selectedSkin = 0;
         Bg1Path = "UI/BT_hui";
         Bg2Path = "UI/BT_lan";
 
@@ -133,15 +133,15 @@ public class SkinUICtr : QUIPanel
     }
 
     /// <summary>
-    /// The parameter temp hides the field of the same name. Checking a toggle applies that skin and
-    /// saves it as "used", while unchecking only changes the label.
+    /// Checking a toggle applies that skin and saves it as "used", while unchecking only changes the
+    /// label.
     /// </summary>
-    private void UpdateToggle(Transform tf, bool check, int temp)
+    private void UpdateToggle(Transform tf, bool check, int skin)
     {
         if (check)
         {
-            ShowSkin(temp);
-            PlayerPrefs.SetInt("used", temp);
+            ShowSkin(skin);
+            PlayerPrefs.SetInt("used", skin);
             tf.transform.GetChild(1).GetComponent<Text>().text = "使用中";
         }
         else
@@ -157,42 +157,42 @@ public class SkinUICtr : QUIPanel
 
     private void OnClickUseSkin0(bool check)
     {
-        temp = 0;
-        UpdateToggle(btn_Use0.transform, check, temp);
+        selectedSkin = 0;
+        UpdateToggle(btn_Use0.transform, check, selectedSkin);
     }
 
     private void OnClickUseSkin1(bool check)
     {
-        temp = 1;
-        UpdateToggle(btn_Use1.transform, check, temp);
+        selectedSkin = 1;
+        UpdateToggle(btn_Use1.transform, check, selectedSkin);
 
     }
 
     private void OnClickUseSkin2(bool check)
     {
-        temp = 2;
-        UpdateToggle(btn_Use2.transform, check, temp);
+        selectedSkin = 2;
+        UpdateToggle(btn_Use2.transform, check, selectedSkin);
 
     }
 
     private void OnClickUseSkin3(bool check)
     {
-        temp = 3;
-        UpdateToggle(btn_Use3.transform, check, temp);
+        selectedSkin = 3;
+        UpdateToggle(btn_Use3.transform, check, selectedSkin);
 
     }
 
     private void OnClickUseSkin4(bool check)
     {
-        temp = 4;
-        UpdateToggle(btn_Use4.transform, check, temp);
+        selectedSkin = 4;
+        UpdateToggle(btn_Use4.transform, check, selectedSkin);
 
     }
 
     private void OnClickUseSkin5(bool check)
     {
-        temp = 5;
-        UpdateToggle(btn_Use5.transform, check, temp);
+        selectedSkin = 5;
+        UpdateToggle(btn_Use5.transform, check, selectedSkin);
 
     }
 
@@ -287,14 +287,14 @@ public class SkinUICtr : QUIPanel
         PlayerPrefs.Save();
     }
 
-    private void ShowSkin(int temp)
+    private void ShowSkin(int skin)
     {
         // colorDic must hold a key for every index from 0 to 5, or this lookup throws. The index
         // also becomes effectSerial, so colours and effects stay paired by skin number.
-        newColor = Singleton<SetColor>.Instance.colorDic[temp];
+        newColor = Singleton<SetColor>.Instance.colorDic[skin];
 
         MonoSingleton<CreateCtr>.Instance.blockColors = newColor;
-        MonoSingleton<CreateCtr>.Instance.effectSerial = temp;
+        MonoSingleton<CreateCtr>.Instance.effectSerial = skin;
     }
 
     private void OnClickAddStar()

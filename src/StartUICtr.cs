@@ -255,7 +255,6 @@ public class StartUICtr : QUIPanel
         {
             for (int i = 0; i < child.Count; i++)
             {
-                allChildHeight = allChildHeight;
                 allObj.Add(child[i]);
                 // On closing, every child slides back to y = -50, the spot just under the button.
                 allPos.Add(-50);
@@ -283,17 +282,16 @@ public class StartUICtr : QUIPanel
 
     private IEnumerator SetObjectsPosition(bool isDown)
     {
-        GameObject[] game = allObj.ToArray();
-        float[] ff = allPos.ToArray();
+        GameObject[] items = allObj.ToArray();
         // The items are hidden one frame after Wait returns. When closing, Wait waits for the last
         // item, the one with the longest way back, so all have reached -50 by then.
         yield return StartCoroutine(Wait(isDown));
         yield return null;
-        for (int i = 0; i < game.Length; i++)
+        for (int i = 0; i < items.Length; i++)
         {
             if (!isDown)
             {
-                ReversalGameObject(game[i], 2);
+                ReversalGameObject(items[i], 2);
             }
         }
         CostContentSize();
@@ -301,18 +299,18 @@ public class StartUICtr : QUIPanel
 
     private IEnumerator Wait(bool isDown)
     {
-        GameObject[] game = allObj.ToArray();
-        float[] ff = allPos.ToArray();
+        GameObject[] items = allObj.ToArray();
+        float[] targets = allPos.ToArray();
         Coroutine lastUp = null;
-        for (int i = 0; i < game.Length; i++)
+        for (int i = 0; i < items.Length; i++)
         {
             if (isDown)
             {
-                StartCoroutine(GoToPointDownItem(game[i], ff[i], isDown, (game.Length - 1) == i ? true : false));
+                StartCoroutine(GoToPointDownItem(items[i], targets[i], isDown, (items.Length - 1) == i ? true : false));
             }
             else
             {
-                lastUp = StartCoroutine(GoToPointUpItem(game[i], ff[i], isDown, (game.Length - 1) == i ? true : false));
+                lastUp = StartCoroutine(GoToPointUpItem(items[i], targets[i], isDown, (items.Length - 1) == i ? true : false));
             }
         }
         yield return lastUp;
