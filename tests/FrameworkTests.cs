@@ -28,7 +28,7 @@ public class CountingCache : IQDataCache
 public class FrameworkTests
 {
     [Fact]
-    public void J19_QIOHelper_ObjectRoundTripsEscapedAndMissingKeyIsNull()
+    public void QIOHelper_ObjectRoundTripsEscapedAndMissingKeyIsNull()
     {
         Game.Launch();
         QIOHelper.SetData("rec", new ScoreRecord { name = "Ann \"A\"", score = 42 });
@@ -43,7 +43,7 @@ public class FrameworkTests
     }
 
     [Fact]
-    public void J19_QIOHelper_TypedHelpersSaveAndDeleteRemoves()
+    public void QIOHelper_TypedHelpersSaveAndDeleteRemoves()
     {
         Game.Launch();
         Assert.Equal(5, QIOHelper.GetIntDateByKey("i", 5));
@@ -65,7 +65,7 @@ public class FrameworkTests
     }
 
     [Fact]
-    public void J20_Language_InitLoadsTablesAndChangeLanguageSwitchesAndSaves()
+    public void Language_InitLoadsTablesAndChangeLanguageSwitchesAndSaves()
     {
         Game.Launch();
         Singleton<QLanguageSingleton>.Instance.Init();
@@ -86,7 +86,7 @@ public class FrameworkTests
     }
 
     [Fact]
-    public void J20_Language_ImportDateGetDateReadsKeyValueFile()
+    public void Language_ImportDateGetDateReadsKeyValueFile()
     {
         Game.Launch();
         Dictionary<string, string> d = ImportDate.GetDate("English/Letter");
@@ -96,7 +96,7 @@ public class FrameworkTests
     }
 
     [Fact]
-    public void J21_QSaveSingleton_LoadsAtLaunchSavesAllOrByTypeUnknownTypeLogs()
+    public void QSaveSingleton_LoadsAtLaunchSavesAllOrByTypeUnknownTypeLogs()
     {
         CountingCache.Loads = 0;
         CountingCache.Saves = 0;
@@ -112,7 +112,7 @@ public class FrameworkTests
     }
 
     [Fact]
-    public void J23_QSDKManager_InitClearsBannerFlagAndLoadSuccessSetsIt()
+    public void QSDKManager_InitClearsBannerFlagAndLoadSuccessSetsIt()
     {
         Game.Launch();
         QSDKManager sdk = MonoSingleton<QSDKManager>.Instance;
@@ -123,7 +123,7 @@ public class FrameworkTests
     }
 
     [Fact]
-    public void J23_MIManager_StartLogsInThroughCurrentActivity()
+    public void MIManager_StartLogsInThroughCurrentActivity()
     {
         Game.Launch();
         Assert.Contains("Android: com.unity3d.player.UnityPlayer.currentActivity.login_test()", Game.Logs);

@@ -36,7 +36,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void J4_StartRound_OpensHudWithOpeningRowsAndFires()
+    public void StartRound_OpensHudWithOpeningRowsAndFires()
     {
         StartRound();
         string show = Game.Show();
@@ -55,7 +55,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void J5_Aim_ArrowShowsWhileHeldAndBallsFollow()
+    public void Aim_ArrowShowsWhileHeldAndBallsFollow()
     {
         StartRound();
         Game.Wait(0.5f);
@@ -87,7 +87,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void J6_Play_HitsScoreBlocksDropBallsRecycleRowsSlide()
+    public void Play_HitsScoreBlocksDropBallsRecycleRowsSlide()
     {
         StartRound();
         G.firepower = 2;
@@ -128,7 +128,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void J7_Rewards_StarBallBossAndBuffs()
+    public void Rewards_StarBallBossAndBuffs()
     {
         StartRound();
         Game.Wait(0.1f);
@@ -172,7 +172,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void J8_Danger_FailLineShowsNearBottomAndHidesWhenRowGoes()
+    public void Danger_FailLineShowsNearBottomAndHidesWhenRowGoes()
     {
         StartRound();
         Game.Wait(0.2f);
@@ -192,7 +192,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void J9_Fail_StopsRoundThenReviveCountdownThenSettlement()
+    public void Fail_StopsRoundThenReviveCountdownThenSettlement()
     {
         StartRound();
         Game.Wait(0.3f);
@@ -218,7 +218,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void J10_Revive_HudBackRowsUpFrozenThenResumeWithBuff()
+    public void Revive_HudBackRowsUpFrozenThenResumeWithBuff()
     {
         StartRound();
         Game.Wait(0.3f);
@@ -244,7 +244,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void J11_Pause_StopsTimeResumesAndMenuClearsRound()
+    public void Pause_StopsTimeResumesAndMenuClearsRound()
     {
         StartRound();
         Game.Wait(0.3f);
@@ -267,7 +267,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void J12_Settlement_StarsRecordUpgradesShopAndNextRound()
+    public void Settlement_StarsRecordUpgradesShopAndNextRound()
     {
         StartRound();
         Game.Wait(0.3f);

@@ -20,7 +20,7 @@ public class RulesTests
     [Theory]
     [InlineData(1, 10, 10, 10, 4, 12.5f)]
     [InlineData(3, 30, 30, 70, 6, 12.7f)]
-    public void J13_Upgrades_CostsAndLevelsFollowTheFormulas(int lv, int countCost, int fireCost, int speedCost, int count, float speed)
+    public void Upgrades_CostsAndLevelsFollowTheFormulas(int lv, int countCost, int fireCost, int speedCost, int count, float speed)
     {
         GameMain main = Launched(lv, lv, lv);
         Assert.Equal(countCost, main.UpgradeCountCost());
@@ -37,7 +37,7 @@ public class RulesTests
     [InlineData(2, 29, false)]
     [InlineData(3, 40, true)]
     [InlineData(3, 39, false)]
-    public void J13_Upgrades_IsUpgradeWhenStarsReachTheMatchingCost(int upId, int star, bool expected)
+    public void Upgrades_IsUpgradeWhenStarsReachTheMatchingCost(int upId, int star, bool expected)
     {
         // Costs differ per upgrade: balls 20, fire 30, speed 40.
         GameMain main = Launched(2, 3, 2, star);
@@ -52,7 +52,7 @@ public class RulesTests
     [InlineData(1000000, "1.0m")]
     [InlineData(2345678, "2.3m")]
     [InlineData(int.MaxValue, "2.1b")]
-    public void J12_Settlement_CountShowChangeShortensLargeNumbers(int count, string expected)
+    public void Settlement_CountShowChangeShortensLargeNumbers(int count, string expected)
     {
         Assert.Equal(expected, Launched(1, 1, 1).CountShowChange(count));
     }
@@ -61,14 +61,14 @@ public class RulesTests
     [InlineData("12AB34", "18,171,52,255")]
     [InlineData("#12AB3480", "18,171,52,128")]
     [InlineData("0xFF0001", "255,0,1,255")]
-    public void J14_Skins_HexToColorReadsRgbAndOptionalAlpha(string hex, string expected)
+    public void Skins_HexToColorReadsRgbAndOptionalAlpha(string hex, string expected)
     {
         Color32 c = SetColor.HexToColor(hex);
         Assert.Equal(expected, c.r + "," + c.g + "," + c.b + "," + c.a);
     }
 
     [Fact]
-    public void J20_Language_ImportDateSplitsWhitespaceAndKeyValueLines()
+    public void Language_ImportDateSplitsWhitespaceAndKeyValueLines()
     {
         Assert.Equal(new[] { "a", "b", "c" }, ImportDate.GetstrInString("a  b\t c"));
         Dictionary<string, string> d = ImportDate.GetDate(new[] { "k1 v1", "k2\tv2 extra\r", " skipped x", "" });
@@ -78,7 +78,7 @@ public class RulesTests
     }
 
     [Fact]
-    public void J20_Language_GetInfoToltalMapsRowsByIdUpToFirstEmptyLine()
+    public void Language_GetInfoToltalMapsRowsByIdUpToFirstEmptyLine()
     {
         Game.Launch();
         string[] lines = { "id key text \r", "1 hello Hi \r", "12 bye Bye \r", "", "3 x y \r" };
@@ -92,13 +92,13 @@ public class RulesTests
     [Theory]
     [InlineData(125, "02:05")]
     [InlineData(6000, "100:00")]
-    public void J23_QTool_TranSecTimeToShow(int sec, string expected)
+    public void QTool_TranSecTimeToShow(int sec, string expected)
     {
         Assert.Equal(expected, QTool.TranSecTimeToShow(sec));
     }
 
     [Fact]
-    public void J22_Events_FourKindsAddRunRemove()
+    public void Events_FourKindsAddRunRemove()
     {
         Game.Launch();
         QEventSingleton ev = Singleton<QEventSingleton>.Instance;
@@ -129,7 +129,7 @@ public class RulesTests
     }
 
     [Fact]
-    public void J22_Events_UnknownNameLogsErrorsForEachKind()
+    public void Events_UnknownNameLogsErrorsForEachKind()
     {
         Game.Launch();
         QEventSingleton ev = Singleton<QEventSingleton>.Instance;

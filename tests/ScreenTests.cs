@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The menu screens (J1-J3, J13-J18) and the window/popup stack, as a player uses them.</summary>
+/// <summary>The menu screens and the window/popup stack, as a player uses them.</summary>
 public class ScreenTests
 {
     /// <summary>The line `show` prints for the Button/Toggle NAME ("[NAME] ..."), or null.</summary>
@@ -36,7 +36,7 @@ public class ScreenTests
     private static GameMain Main => MonoSingleton<GameMain>.Instance;
 
     [Fact]
-    public void J1_Start_ShowsSavedStarsAndRecord()
+    public void Start_ShowsSavedStarsAndRecord()
     {
         Game.Launch();
         Assert.Equal(new[] { "StartUICtr" }, Panels(Game.Show()));
@@ -59,7 +59,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void J2_SettingsList_SlidesOutRefusesFastClickSlidesBack()
+    public void SettingsList_SlidesOutRefusesFastClickSlidesBack()
     {
         Game.Launch();
         Assert.Null(Btn(Game.Show(), "btnSound"));
@@ -78,7 +78,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void J3_Sound_TogglesIconPrefAndHitSoundAndHoldsAfterRelaunch()
+    public void Sound_TogglesIconPrefAndHitSoundAndHoldsAfterRelaunch()
     {
         Game.Launch();
         Game.Click("btnSet");
@@ -103,7 +103,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void J13_Upgrades_BuyLowersStarsAndRaisesLevel()
+    public void Upgrades_BuyLowersStarsAndRaisesLevel()
     {
         Game.Launch();
         Main.star = 25;
@@ -131,7 +131,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void J14_Skins_BuyUnlocksThenToggleEquips()
+    public void Skins_BuyUnlocksThenToggleEquips()
     {
         Game.Launch();
         Main.star = 400;
@@ -166,7 +166,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void J15_Shop_SendsPurchaseAndOnlyPaidAnswerAddsStars()
+    public void Shop_SendsPurchaseAndOnlyPaidAnswerAddsStars()
     {
         Game.Launch();
         Game.Click("btnAddStar");
@@ -191,7 +191,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void J16_Quit_EscapeOpensPopupCancelResumesDoubleEscapeQuits()
+    public void Quit_EscapeOpensPopupCancelResumesDoubleEscapeQuits()
     {
         Game.Launch();
         Main.star = 55;
@@ -214,7 +214,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void J17_Persistence_ProgressSurvivesQuitAndSuspendSaves()
+    public void Persistence_ProgressSurvivesQuitAndSuspendSaves()
     {
         Game.Launch();
         Main.star = 400;
@@ -246,7 +246,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void J18_DoubleStar_CountsDownThenOpensSettlement()
+    public void DoubleStar_CountsDownThenOpensSettlement()
     {
         Game.Launch();
         Singleton<QUISingleton>.Instance.OpenPanel<DoubleStarUICtr>(ePanelType.Popup);

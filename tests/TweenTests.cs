@@ -18,7 +18,7 @@ public class TweenTests
     }
 
     [Fact]
-    public void J24_Basics_CubesMoveByOffsetAndBackForEver()
+    public void Basics_CubesMoveByOffsetAndBackForEver()
     {
         Engine.Reset();
         Transform a = new GameObject("cubeA").transform;
@@ -45,7 +45,7 @@ public class TweenTests
     }
 
     [Fact]
-    public void J24_Sequences_UpTurnSquashAndXMoveOverTwoSecondsThenYoyoBack()
+    public void Sequences_UpTurnSquashAndXMoveOverTwoSecondsThenYoyoBack()
     {
         Engine.Reset();
         Transform t = new GameObject("target").transform;
@@ -69,7 +69,7 @@ public class TweenTests
     }
 
     [Fact]
-    public void J24_BallHit_ScoreAtOnceCountAfterSquashAndNoneIfDestroyed()
+    public void BallHit_ScoreAtOnceCountAfterSquashAndNoneIfDestroyed()
     {
         Game.Launch();
         Game.Click("imgBg");
