@@ -7,7 +7,7 @@ namespace UnityEngine
     {
         private readonly string javaName;
 
-        internal AndroidJavaObject(string javaName, bool unused)
+        internal AndroidJavaObject(string javaName)
         {
             this.javaName = javaName;
         }
@@ -30,13 +30,13 @@ namespace UnityEngine
 
         private static T Get<T>(string name)
         {
-            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(name, false) : default(T);
+            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(name) : default(T);
         }
     }
 
     public class AndroidJavaClass : AndroidJavaObject
     {
-        public AndroidJavaClass(string className) : base(className, false)
+        public AndroidJavaClass(string className) : base(className)
         {
         }
     }

@@ -36,8 +36,6 @@ namespace UnityEngine
 
     public class Rigidbody2D : Component
     {
-        private const float FixedDeltaTime = 0.02f;
-
         public Vector2 velocity { get; set; }
         [field: SerializeField] public float gravityScale { get; set; } = 1f;
         public float mass { get; } = 1f;
@@ -51,7 +49,7 @@ namespace UnityEngine
             }
             else
             {
-                velocity += force / mass * FixedDeltaTime;
+                velocity += force / mass * Time.fixedDeltaTime;
             }
         }
     }

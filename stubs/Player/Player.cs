@@ -42,7 +42,7 @@ public static class Player
         camera.AddComponent<Camera>().orthographicSize = 5f;
         camera.transform.position = new Vector3(0, 0, -10);
 
-        var canvas = new GameObject("Canvas", false, true) { layer = 5 };
+        var canvas = new GameObject("Canvas", false, true) { layer = LayerMask.NameToLayer("UI") };
         ((RectTransform)canvas.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
         canvas.transform.localScale = new Vector3(CanvasScale, CanvasScale, 1);
         canvas.AddComponent<Canvas>();
